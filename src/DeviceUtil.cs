@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public static class DeviceUtil {
+    
+    public static float DeviceDiagonalSizeInInches () {
+        // Screen.dpi may be 0 on some devices, and then these divisions give infinity or NaN.
+        float screenWidth = Screen.width / Screen.dpi;
+        float screenHeight = Screen.height / Screen.dpi;
+        float diagonalInches = Mathf.Sqrt (Mathf.Pow (screenWidth, 2) + Mathf.Pow (screenHeight, 2));
+
+		return diagonalInches;
+	}
+
+	public static bool isTablet(){
+		// Screens with a diagonal over 7 inches count as tablets; a 1080×1920 screen at 400 dpi is
+		// about 5.5 inches.
+		return DeviceDiagonalSizeInInches() > 7.0f;
+	}
+}

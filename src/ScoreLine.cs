@@ -1,0 +1,40 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// One row of a highscore list, showing a rank with an ordinal suffix, or "PB" for the player's own
+/// row.
+/// </summary>
+public class ScoreLine : MonoBehaviour
+{
+    public Text positionText;
+    public float defaultY;
+    void Awake()
+    {
+        // Forces the row to z = 7 on wake, whatever depth it was placed at.
+        transform.position = new Vector3(transform.position.x, transform.position.y, 7);        
+    }
+
+    public void init(HighscoresUser user, bool isPlayer)
+    {
+        int pos = user.playerPosition;
+        int posID = pos;
+        // Ranks above 20 pick their suffix from pos - 20, so 21 gives "21st" and 22 gives "22nd";
+        // 11 to 13 and 20 get "th".
+        if (pos > 20)
+            posID = posID - 20;
+
+        if (isPlayer)
+        {
+            positionText.text = "PB";
+        }
+        else
+        {            
+            string suffix = "th";
+            if (posID == 1) { suffix = "st"; }
+            else if (posID == 2) { suffix = "nd"; }
+            else if (posID == 3) { suffix = "rd"; }
+            positionText.text = pos + suffix;
+        }        
+    }
+}
