@@ -14,7 +14,7 @@ public static class DBHandler  {
     public static event StatusUpdateHandler OnUpdateStatus;
 
     public enum QueryStates { PRIVACY, GET_HIGHSCORES, STORE_RESULT, UPDATE_USER, UPDATE_LEVEL,GET_TOP, GET_AWARDS};
-    static string url = "https://game-service.example/TurboHandler.ashx";
+    static string url = System.Environment.GetEnvironmentVariable("GAME_SERVICE_URL") ?? "https://game-service.example/TurboHandler.ashx";
 
     static List<NameValueCollection> queue = new List<NameValueCollection>();
 

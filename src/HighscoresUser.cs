@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Networking;
 using GameAnalyticsSDK;
-using SimpleJSON;
 
 /// <summary>
 /// One leaderboard entry; isPlayer matches it to the local player by GUID rather than by name.

@@ -15,13 +15,15 @@ public class LevelManager : MonoBehaviour {
 	public enum LevelTypes
 	{
 		ARCADE,
-		CAMPAIGN
+		CAMPAIGN,
+		TIME
 	}
 
 	public enum LevelAngles
 	{
 		is3d,
-		is2d
+		is2d,
+		HORIZONTAL
 	}
 
 	public enum CameraZoom
@@ -2208,7 +2210,7 @@ public class LevelManager : MonoBehaviour {
 	/// <summary>
 	/// Campaign rows are permanent and never removed here.
 	/// </summary>
-	public void removeGameRow(GameRow row, bool removeAll) {
+	public void removeGameRow(GameRow row, bool removeAll = false) {
 
 		if (levelType == LevelTypes.CAMPAIGN) {
 			return;

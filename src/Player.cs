@@ -693,7 +693,7 @@ public class Player : MonoBehaviour {
 	case GAMERULES.ITEM_TYPES.AIRSTRIKE:
 			manager.activateAirstrike(powerItem.itemEffect);
 			break;
-    case GAMERULES.ITEM_TYPES.BULLET:
+    case GAMERULES.ITEM_TYPES.COIN:
       //Coin
       GameManager.playerData.numCoins++;
       GameManager.Save ();
@@ -830,7 +830,7 @@ public class Player : MonoBehaviour {
       AudioManager.instance.playSound (AudioManager.SoundFiles.FIRE);
       updateAmmo (false);
 
-      if (GameManager.playerData.selectedItem == GAMERULES.ITEM_TYPES.BULLET) { 
+      if (GameManager.playerData.selectedItem == GAMERULES.AMMO_TYPES.BULLET) { 
         manager.spawnBullet (new Vector3 (sphere.transform.position.x, 0.0f, sphere.gameObject.transform.position.z - 0.2f));
       }
 

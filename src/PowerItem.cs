@@ -35,7 +35,7 @@ public class PowerItem : MonoBehaviour
         playerTransform = manager.sphere.transform;
         // A SLOWMO item activates its light object but leaves the light disabled; every other type
         // keeps the light's current enabled state.
-        if (itemType == GAMERULES.ITEM_TYPES.SLOWMO)
+        if (itemType == GAMERULES.ITEM_TYPES.TIME)
         {
             light.gameObject.SetActive(true);
             light.enabled = false;
