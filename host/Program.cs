@@ -1,4 +1,14 @@
-// The host: does Unity's part for the game's scripts (scenes, prefabs, frame loop, input).
+// The host's start: dotnet run --project host -- <scene> [step ...] [--editor]
 using System;
+using System.Linq;
+using UnityEngine;
 
-Console.WriteLine("usage: dotnet run --project host -- <scene> [step ...]");
+if (args.Length == 0)
+{
+    Console.WriteLine("usage: dotnet run --project host -- <scene> [step ...] [--editor]");
+    return;
+}
+Application.isEditor = args.Contains("--editor");
+Host.Start(args[0]);
+foreach (string step in args.Skip(1).Where(a => !a.StartsWith("--"))) Host.Run(step);
+Host.Print();
