@@ -710,6 +710,7 @@ public class LevelManager : MonoBehaviour {
 			GameManager.Save ();
 		}
 
+		isTutorial = false;
 		gameStarted = true;
 
 		if (levelType == LevelTypes.CAMPAIGN && !isRecordingAI) {
@@ -1671,9 +1672,8 @@ public class LevelManager : MonoBehaviour {
 
 					} else {
 
-						// result is a best time where lower is better, yet init stores -1 for a
-						// new version; a finish time is never below -1.
-						if (timePassed < GameManager.currentLevelProgress.result) {
+						// result is a best time where lower is better; -1 means none yet.
+						if (GameManager.currentLevelProgress.result < 0 || timePassed < GameManager.currentLevelProgress.result) {
 							GameManager.currentLevelProgress.result = timePassed;
 						}
 

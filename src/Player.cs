@@ -770,7 +770,7 @@ public class Player : MonoBehaviour {
       ammo += 1;
       ammoProgress = 0;
 
-      if (!GameManager.playerData.tutorial2Completed) {
+      if (!GameManager.playerData.tutorial2Completed && manager.isItemAvailable) {
         manager.UI_game.beginTutorialFire ();
       }
 
@@ -1246,7 +1246,7 @@ public class Player : MonoBehaviour {
     // the frame equal to the recording's final framecount so the last sample is not skipped;
     // between samples only frameStepFraction advances by 1/frameskipPlayback, e.g. with frameskip
     // 4 it goes 0.25, 0.5, 0.75, 1.0.
-    if (framecount % frameskipPlayback == 0 || framecount == recording.framecount) {
+    if (framecount % frameskipPlayback == 0 || recording != null && framecount == recording.framecount) {
 
       if (isPlayback && frameStep < frameStepTarget) {
         targetPosition = new Vector3 (playbackRecording.positionsX[frameStep], sphere.transform.position.y, sphere.transform.position.z);
