@@ -1,14 +1,15 @@
-// The host's start: dotnet run --project host -- <scene> [step ...] [--editor]
+// The host's start: dotnet run --project host -- <scene> [step ...] [--editor] [--record=SPEED[:character]]
 using System;
 using System.Linq;
 using UnityEngine;
 
 if (args.Length == 0)
 {
-    Console.WriteLine("usage: dotnet run --project host -- <scene> [step ...] [--editor]");
+    Console.WriteLine("usage: dotnet run --project host -- <scene> [step ...] [--editor] [--record=SPEED[:character]]");
     return;
 }
 Application.isEditor = args.Contains("--editor");
+Scenes.RecordAI = args.FirstOrDefault(a => a.StartsWith("--record="))?.Substring("--record=".Length);
 Host.Start(args[0]);
 foreach (string step in args.Skip(1).Where(a => !a.StartsWith("--"))) Host.Run(step);
 Host.Print();

@@ -5,6 +5,9 @@ using LevelTypes = LevelManager.LevelTypes;
 
 public static partial class Scenes
 {
+    /// <summary>The inspector values that make a race record its run as an AI recording (editor only), as "SPEED[:character]".</summary>
+    public static string RecordAI;
+
     public static void RegisterRace()
     {
         for (int n = 1; n <= 10; n++)
@@ -21,6 +24,13 @@ public static partial class Scenes
         LevelManager manager = Build.Add<LevelManager>("LevelManager");
         manager.levelType = type;
         manager.levelID = levelID;
+        if (RecordAI != null)
+        {
+            string[] record = RecordAI.Split(':');
+            manager.isRecordingAI = true;
+            manager.currentRecordingAI = System.Enum.Parse<LevelManager.AISpeeds>(record[0]);
+            manager.aiCharacterID = record.Length > 1 ? int.Parse(record[1]) : 1;
+        }
         manager.gameRowDistance = GAMERULES.ROW_FLOOR_SIZE;
         manager.UI_game = RaceUi();
         manager.UI = manager.UI_game.gameObject;

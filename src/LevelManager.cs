@@ -2417,6 +2417,10 @@ public class LevelManager : MonoBehaviour {
 		if (!isRecordingAI) {
 			return;
 		}
+
+		RecordingScriptable asset = ScriptableObject.CreateInstance<RecordingScriptable> ();
+		asset.recording = playerClass.recording;
+		UnityEditor.AssetDatabase.CreateAsset (asset, GameManager.recordingFilePath + "/temp_ai_recording.asset");
 	}
 		
 }

@@ -77,7 +77,7 @@ namespace UnityEngine
 
         public static Object Load(string path)
         {
-            Object asset = Engine.Asset(path);
+            Object asset = Engine.Asset(path) ?? UnityEditor.AssetDatabase.Load(path);
             if (asset == null && (path.StartsWith("Music/") || path.StartsWith("Sound/"))) return blank;
             return asset;
         }
