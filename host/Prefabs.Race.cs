@@ -5,7 +5,7 @@ using UnityEngine.UI;
 public static partial class Prefabs
 {
     static readonly string[] characterNames = { "SPARK", "BOLT", "DRIFT", "BLAZE" };
-    static readonly int[] characterCosts = { 0, 200, 400, 800 };
+    static readonly int[] characterCosts = { 0, 10, 50, 100 };
 
     public static void RegisterRace()
     {

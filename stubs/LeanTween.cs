@@ -67,6 +67,9 @@ public static class LeanTween
     {
         Transform t = gameObject.transform;
         Vector3 from = t.localEulerAngles;
+        // As LeanTween: each angle turns the short way round (to its closest equivalent).
+        Func<float, float, float> closest = (f, a) => f + ((a - f) % 360f + 540f) % 360f - 180f;
+        to = new Vector3(closest(from.x, to.x), closest(from.y, to.y), closest(from.z, to.z));
         return add(time, k => t.localEulerAngles = Vector3.Lerp(from, to, k), null, gameObject);
     }
 
