@@ -153,10 +153,12 @@ public static class DBHandler  {
     {
         // The queue is drained by one worker at a time; only the first item added to an empty
         // queue starts the chain.
-        queue.Add(data);
+        lock (queue) {
+            queue.Add(data);
 
-        if (queue.Count == 1)
-            nextQueue();
+            if (queue.Count == 1)
+                nextQueue();
+        }
     }
 
     static void nextQueue()
@@ -202,7 +204,7 @@ public static class DBHandler  {
                 if (success)
                     status = "HIGHSCORES_SUCCESS";
                 else
-                    status = "HIGHSCORES_ERROR";
+                    status = "HIGHSCORES_FAILED";
             }
             else if (data["action"] == QueryStates.STORE_RESULT.ToString())
             {
@@ -234,11 +236,13 @@ public static class DBHandler  {
 
         // The item is removed whether or not the request succeeded, so a failed request is never
         // retried.
-        queue.RemoveAt(0);
         System.Threading.Thread.Sleep(100);
+        lock (queue) {
+            queue.RemoveAt(0);
 
-        // The next request starts before this status is reported.
-        nextQueue();
+            // The next request starts before this status is reported.
+            nextQueue();
+        }
 
         if(status != string.Empty)
             UpdateStatus(status);

@@ -1,18 +1,22 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Every test starts the game as a fresh start would, on a save folder of its own.</summary>
+/// <summary>Every test starts the game as a fresh start would, on a save folder of its own, with the game service on this machine.</summary>
 static class Profile
 {
+    public static DateTime? now;
+    public static readonly GameService Service = new GameService(() => now ?? DateTime.Now);
+
     [ModuleInitializer]
     internal static void PointServiceHere()
     {
-        Environment.SetEnvironmentVariable("GAME_SERVICE_URL", "http://127.0.0.1:9/");
+        Environment.SetEnvironmentVariable("GAME_SERVICE_URL", Service.Start());
     }
 
     public static string Fresh()
@@ -22,5 +26,16 @@ static class Profile
         GameManager.inited = false;
         GameManager.playerData = null;
         return Application.persistentDataPath;
+    }
+
+    /// <summary>Plays frames until condition holds (the game service answers on another thread); false after about 5 s.</summary>
+    public static bool Until(Func<bool> condition)
+    {
+        for (int i = 0; i < 500 && !condition(); i++)
+        {
+            Thread.Sleep(10);
+            Host.Frames(1);
+        }
+        return condition();
     }
 }
