@@ -2076,9 +2076,9 @@ public class LevelManager : MonoBehaviour {
 
 			gameRows.Add (gameRowClass);
 
-			// Coins and powers only spawn past about row 7, keeping the opening rows clear.
+			// Coins and powers only spawn past row 7, keeping the opening rows clear.
 			// Chances are out of 10000.
-			if (gameRowNumber + i > 7) {
+			if (gameRowNumber > 7) {
 
 				//Chance to spawn Coins
 

@@ -79,8 +79,9 @@ public class GameService
                     body = reader.ReadToEnd();
                 byte[] bytes = Encoding.UTF8.GetBytes(Handle(HttpUtility.ParseQueryString(body)));
                 context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
             }
-            finally { context.Response.Close(); }
+            catch (Exception e) when (e is ObjectDisposedException || e is HttpListenerException) { return; } // closed by Stop mid-request
         }
     }
 
