@@ -11,9 +11,6 @@ public class ConfirmBox : MonoBehaviour{
 	public UnityEvent confirmEvent = new UnityEvent();
 
 	void Awake(){
-		// A fresh event for each box, so listeners never carry over from the prefab.
-		confirmEvent = new UnityEvent();
-
 		confirmBtn.onClick.AddListener(delegate() {
 			confirm();
 		});

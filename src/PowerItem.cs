@@ -33,7 +33,7 @@ public class PowerItem : MonoBehaviour
         // Needs a LevelManager in the scene with its sphere assigned, or the next line throws.
         manager = FindObjectOfType<LevelManager>();
         playerTransform = manager.sphere.transform;
-        // A SLOWMO item activates its light object but leaves the light disabled; every other type
+        // A TIME item activates its light object but leaves the light disabled; every other type
         // keeps the light's current enabled state.
         if (itemType == GAMERULES.ITEM_TYPES.TIME)
         {
