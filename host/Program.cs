@@ -17,6 +17,13 @@ if (args.Contains("--service"))
 Application.isEditor = args.Contains("--editor");
 Scenes.RecordAI = args.FirstOrDefault(a => a.StartsWith("--record="))?.Substring("--record=".Length);
 Host.Start(args[0]);
-foreach (string step in args.Skip(1).Where(a => !a.StartsWith("--"))) Host.Run(step);
+try
+{
+    foreach (string step in args.Skip(1).Where(a => !a.StartsWith("--"))) Host.Run(step);
+}
+catch (ArgumentException e)
+{
+    Console.WriteLine("step not run: " + e.Message);
+}
 Host.Print();
 service?.Stop();
