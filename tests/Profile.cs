@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
@@ -21,6 +22,9 @@ static class Profile
 
     public static string Fresh()
     {
+        // A request the last test left in DBHandler's queue would answer (and save) into this one.
+        var queue = (System.Collections.IList)typeof(DBHandler).GetField("queue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        for (int i = 0; i < 3000 && queue.Count > 0; i++) Thread.Sleep(10);
         Engine.Reset();
         Application.persistentDataPath = Directory.CreateTempSubdirectory("game-test").FullName;
         GameManager.inited = false;
@@ -28,10 +32,10 @@ static class Profile
         return Application.persistentDataPath;
     }
 
-    /// <summary>Plays frames until condition holds (the game service answers on another thread); false after about 5 s.</summary>
+    /// <summary>Plays frames until condition holds (the game service answers on another thread, one request at a time); false after about 30 s.</summary>
     public static bool Until(Func<bool> condition)
     {
-        for (int i = 0; i < 500 && !condition(); i++)
+        for (int i = 0; i < 3000 && !condition(); i++)
         {
             Thread.Sleep(10);
             Host.Frames(1);
