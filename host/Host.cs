@@ -1,7 +1,6 @@
 // The host: does Unity's part for the game's scripts: registers prefabs and scenes, loads the start scene, plays frames and feeds input.
 using System;
 using System.Globalization;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 

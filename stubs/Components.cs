@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RigidbodyConstraints { None = 0, FreezeRotation = 112 }
+    public enum RigidbodyConstraints { FreezeRotation = 112 }
 
     public class Collider : Component
     {
@@ -206,5 +206,5 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On }
+    public enum ShadowCastingMode { Off }
 }

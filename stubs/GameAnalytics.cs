@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace GameAnalyticsSDK
 {
-    public enum GAProgressionStatus { Undefined, Start, Complete, Fail }
+    public enum GAProgressionStatus { Complete, Fail }
 
     public static class GameAnalytics
     {

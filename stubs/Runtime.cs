@@ -17,8 +17,8 @@ namespace UnityEngine
         public static float dpi = 400f;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum KeyCode { None, UpArrow, W }
+    public enum TouchPhase { Began, Ended }
+    public enum KeyCode { UpArrow, W }
     public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
 
     public struct Touch
