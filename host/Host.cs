@@ -55,7 +55,11 @@ public static class Host
             case "type":
                 string[] edit = value.Split(':', 2);
                 InputField field = Find(edit[0]).GetComponent<InputField>();
+                field.isFocused = true;
+                field.GetComponent<NameChange>()?.onFocus();
+                Frames(1);
                 field.text = edit[1];
+                field.isFocused = false;
                 field.onEndEdit.Invoke(edit[1]);
                 break;
             case "focus": Engine.Broadcast("OnApplicationFocus", value == "1"); break;

@@ -154,6 +154,7 @@ public static partial class Prefabs
         item.itemType = type;
         item.itemGraphics = Build.Obj("Graphics", go);
         item.itemGraphics.AddComponent<Renderer>();
+        item.itemGraphics.AddComponent<AnimateRotate>();
         item.light = Build.Add<Light>("Light", go);
         item.light.gameObject.SetActive(type != GAMERULES.ITEM_TYPES.TIME);
         item.particleSystem = Build.Add<ParticleSystem>("Particles", go);

@@ -101,6 +101,7 @@ public static partial class Prefabs
         box.musicBox = Checkbox("musicBox", go);
         box.soundBox = Checkbox("soundBox", go);
         box.nameField = Build.Add<InputField>("nameField", go);
+        box.nameField.gameObject.AddComponent<NameChange>();
         return go;
     }
 

@@ -18,7 +18,11 @@ public static partial class Scenes
             for (int n = 1; n <= 10; n++) LevelButton(ui, n);
         });
         Engine.AddScene("CharacterSelect", CharacterSelect);
-        Engine.AddScene("Menu", () => Build.Add<UI_menu>("UI"));
+        Engine.AddScene("Menu", () =>
+        {
+            GameManager.init();
+            Build.Text("coinText", Build.Add<UI_menu>("UI").gameObject).gameObject.AddComponent<CoinText>();
+        });
         Engine.AddScene("Profile", () => Dialog("prefabs/UI/ProfileBox").GetComponent<ProfileBox>().init(GameObject.Find("UI")));
         Engine.AddScene("Setup", () => Dialog("prefabs/UI/SetupBox").GetComponent<SetupBox>().init(GameObject.Find("UI")));
     }
