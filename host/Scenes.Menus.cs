@@ -18,11 +18,7 @@ public static partial class Scenes
             for (int n = 1; n <= 10; n++) LevelButton(ui, n);
         });
         Engine.AddScene("CharacterSelect", CharacterSelect);
-        Engine.AddScene("Menu", () =>
-        {
-            GameManager.init();
-            Build.Text("coinText", Build.Add<UI_menu>("UI").gameObject).gameObject.AddComponent<CoinText>();
-        });
+        Engine.AddScene("Menu", MenuUi);
         Engine.AddScene("Profile", () => Dialog("prefabs/UI/ProfileBox").GetComponent<ProfileBox>().init(GameObject.Find("UI")));
         Engine.AddScene("Setup", () => Dialog("prefabs/UI/SetupBox").GetComponent<SetupBox>().init(GameObject.Find("UI")));
     }
@@ -81,11 +77,17 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>A menu UI, and the dialog prefab instantiated over it, as a menu opens it (the player loaded, as at a real start).</summary>
-    static GameObject Dialog(string prefab)
+    /// <summary>The menu UI with its coin total, the player loaded as at a real start.</summary>
+    static void MenuUi()
     {
         GameManager.init();
-        Build.Add<UI_menu>("UI");
+        Build.Text("coinText", Build.Add<UI_menu>("UI").gameObject).gameObject.AddComponent<CoinText>();
+    }
+
+    /// <summary>A menu UI, and the dialog prefab instantiated over it, as a menu opens it.</summary>
+    static GameObject Dialog(string prefab)
+    {
+        MenuUi();
         return (GameObject)Object.Instantiate(Resources.Load(prefab));
     }
 }
