@@ -120,6 +120,7 @@ public class AudioManager : MonoBehaviour
         {
 
             Destroy(gameObject);
+            return;
         }
 
         DontDestroyOnLoad(gameObject);

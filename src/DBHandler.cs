@@ -44,7 +44,7 @@ public static class DBHandler  {
 
         data = generateDefault(data, QueryStates.UPDATE_LEVEL);
 
-        data["res"] = progress.result+"";
+        data["res"] = progress.result.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
         send(data);
     }
@@ -70,7 +70,7 @@ public static class DBHandler  {
 
             data = generateVariablesData(data);
 
-            data.Add("res", result+"");
+            data.Add("res", result.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
             send(data);
         }

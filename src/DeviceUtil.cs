@@ -3,7 +3,9 @@ using UnityEngine;
 public static class DeviceUtil {
     
     public static float DeviceDiagonalSizeInInches () {
-        // Screen.dpi may be 0 on some devices, and then these divisions give infinity or NaN.
+        // Screen.dpi is 0 on some devices; the size is then unknown and counts as 0 (not a tablet).
+        if (Screen.dpi == 0)
+            return 0;
         float screenWidth = Screen.width / Screen.dpi;
         float screenHeight = Screen.height / Screen.dpi;
         float diagonalInches = Mathf.Sqrt (Mathf.Pow (screenWidth, 2) + Mathf.Pow (screenHeight, 2));

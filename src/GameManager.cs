@@ -192,9 +192,8 @@ public static class GameManager {
             BinaryFormatter bf = new BinaryFormatter();
             // The binder limits which types the save file may name during deserialization.
             bf.Binder = new SaveDataBinder();
-            FileStream saveFile = File.Open(fileLocation, FileMode.Open);
-            playerData = (PlayerData)bf.Deserialize(saveFile);
-            saveFile.Close();
+            using (FileStream saveFile = File.Open(fileLocation, FileMode.Open))
+                playerData = (PlayerData)bf.Deserialize(saveFile);
         }
         else
         {

@@ -417,7 +417,7 @@ public class GameRow : MonoBehaviour
 
             if (rowRules.toggleCoins)
             {
-                Coin[] coins = transform.GetComponentsInChildren<Coin>();
+                Coin[] coins = loadedRow.GetComponentsInChildren<Coin>();
                 foreach (Coin c in coins)
                 {
                     c.gameObject.SetActive(false);
@@ -462,13 +462,6 @@ public class GameRow : MonoBehaviour
                 }
             }
             
-            // Rows deeper than 35% of the normal row spacing add their depth to the manager's
-            // extra spacing.
-            if (maxZ > manager.gameRowDistance * 0.35f)
-            {
-                manager.extraDistanceRows += maxZ;
-            }
-
 
             string rowName = rowPrefab;
             if (rowRules.isDeath)
@@ -483,6 +476,12 @@ public class GameRow : MonoBehaviour
             else
             {
                 manager.lastRow = rowName;
+                // Accepted rows deeper than 35% of the normal row spacing add their depth to the
+                // manager's extra spacing.
+                if (maxZ > manager.gameRowDistance * 0.35f)
+                {
+                    manager.extraDistanceRows += maxZ;
+                }
                 foundRow = true;
                 break;
             }
@@ -495,9 +494,9 @@ public class GameRow : MonoBehaviour
             {
                 // Fixed layouts place items at ground level, so they are lifted to the same 0.2
                 // height that random coins use.
-                if (p.gameObject.transform.position.y == 0)
+                if (p.gameObject.transform.localPosition.y == 0)
                 {
-                    p.gameObject.transform.position = new Vector3(p.gameObject.transform.position.x, 0.2f, p.gameObject.transform.position.z);
+                    p.gameObject.transform.localPosition = new Vector3(p.gameObject.transform.localPosition.x, 0.2f, p.gameObject.transform.localPosition.z);
                 }
             }
         }
@@ -639,7 +638,7 @@ public class GameRow : MonoBehaviour
 
         if (rowRules.toggleCoins)
         {
-            Coin[] coins = transform.GetComponentsInChildren<Coin>();
+            Coin[] coins = transform.GetComponentsInChildren<Coin>(true);
             foreach (Coin c in coins)
             {
                 c.gameObject.SetActive(true);

@@ -94,8 +94,7 @@ public class GameRowDouble : MonoBehaviour
         rightZ = -leftZ;
 
         leftPlatform.position = new Vector3(-targetLeftPosition, leftPlatform.position.y, leftPlatform.position.z + leftZ);
-        // The right side subtracts -leftZ, so both sides end up moved by leftZ.
-        rightPlatform.position = new Vector3(targetRightPosition, rightPlatform.position.y, rightPlatform.position.z - rightZ);
+        rightPlatform.position = new Vector3(targetRightPosition, rightPlatform.position.y, rightPlatform.position.z + rightZ);
 
         leftPlatform.localScale = new Vector3(leftSize, leftPlatform.localScale.y, leftPlatform.localScale.z);
         rightPlatform.localScale = new Vector3(rightSize, rightPlatform.localScale.y, rightPlatform.localScale.z);

@@ -50,12 +50,14 @@ public class GameRowPlatform : MonoBehaviour
 		{
 			foreach(Renderer renderer in allRenderers)
 			{
-				renderer.enabled = true;
+				if(renderer != null)
+					renderer.enabled = true;
 			}
 			
 			foreach(Canvas can in texts)
 			{
-				can.enabled = true;
+				if(can != null)
+					can.enabled = true;
 			}
 		}
 
@@ -85,11 +87,10 @@ public class GameRowPlatform : MonoBehaviour
 		{
 			foreach(Renderer renderer in allRenderers)
 			{
-				if(renderer.gameObject == null)
+				if(renderer == null)
 				{
-					// A missing entry stops the loop early and leaves isVisible unchanged, so the
-					// next frame tries again.
-					return;
+					// A destroyed part is skipped.
+					continue;
 				}
 				
 				renderer.enabled = true;
@@ -97,9 +98,9 @@ public class GameRowPlatform : MonoBehaviour
 			
 			foreach(Canvas can in texts)
 			{
-				if(can.gameObject == null)
+				if(can == null)
 				{
-					return;
+					continue;
 				}
 				
 				can.enabled = true;
@@ -113,7 +114,7 @@ public class GameRowPlatform : MonoBehaviour
 			{
 				if(renderer == null)
 				{
-					return;
+					continue;
 				}
 				
 				renderer.enabled = false;
@@ -123,7 +124,7 @@ public class GameRowPlatform : MonoBehaviour
 			{
 				if(can == null)
 				{
-					return;
+					continue;
 				}
 				
 				can.enabled = false;

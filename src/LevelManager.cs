@@ -1215,9 +1215,9 @@ public class LevelManager : MonoBehaviour {
 					userOwn.playerPosition = int.Parse (resultsData [types [i].Substring (0, 1) + "1p"]);
 					lines.Add (userOwn);
 
-					// Despite the name, this keeps the highest second-entry result across periods,
-					// so a new score must beat it to trigger a refresh.
-					if (userOwn.playerResult > lowestTopScore) {
+					// Keeps the lowest second-entry result across periods, so a new score that
+					// beats it triggers a refresh.
+					if (lowestTopScore == -1 || userOwn.playerResult < lowestTopScore) {
 						lowestTopScore = userOwn.playerResult;
 					}
 				}

@@ -94,9 +94,10 @@ public class Platform : MonoBehaviour
 
     void OnTriggerExit(Collider collider)
     {
-        // Clears on any collider leaving, not only a Ball, so another object can clear the flag
-        // while the ball is still inside.
-        collision = false;
+        if (collider.gameObject.GetComponent<Ball>() != null)
+        {
+            collision = false;
+        }
     }
 
     /// <summary>

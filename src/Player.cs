@@ -255,7 +255,8 @@ public class Player : MonoBehaviour {
   }
 
   void thrusterComplete () {
-    thrusterSound.Stop ();
+    if (!thrusterActive)
+      thrusterSound.Stop ();
   }
 
   IEnumerator FadeVolume (AudioSource target, float aValue, float aTime)
@@ -923,6 +924,7 @@ public class Player : MonoBehaviour {
 
     rb.AddForce (Vector3.up * jumpForce);
 
+    jumpEnabled = false;
     LeanTween.delayedCall (0.3f, enableJump);
 
     if (isRecording) {
@@ -1246,7 +1248,7 @@ public class Player : MonoBehaviour {
     // the frame equal to the recording's final framecount so the last sample is not skipped;
     // between samples only frameStepFraction advances by 1/frameskipPlayback, e.g. with frameskip
     // 4 it goes 0.25, 0.5, 0.75, 1.0.
-    if (framecount % frameskipPlayback == 0 || recording != null && framecount == recording.framecount) {
+    if (framecount % frameskipPlayback == 0 || playbackRecording != null && framecount == playbackRecording.framecount) {
 
       if (isPlayback && frameStep < frameStepTarget) {
         targetPosition = new Vector3 (playbackRecording.positionsX[frameStep], sphere.transform.position.y, sphere.transform.position.z);
@@ -1300,8 +1302,8 @@ public class Player : MonoBehaviour {
   /// twice skips an event; past the end it parks at -1, which framecount never equals.
   /// </summary>
   public void nextBoostEvent () {
-    if (boostCounter < recording.boostTimes.Count) {
-      currentBoostTime = recording.boostTimes[boostCounter];
+    if (boostCounter < playbackRecording.boostTimes.Count) {
+      currentBoostTime = playbackRecording.boostTimes[boostCounter];
     }
     else {
       currentBoostTime = -1;
@@ -1311,12 +1313,12 @@ public class Player : MonoBehaviour {
   }
 
   /// <summary>
-  /// Same stepping as nextBoostEvent but for jumps; recording.jumpTimes must be in ascending frame
-  /// order or later jumps are missed.
+  /// Same stepping as nextBoostEvent but for jumps; playbackRecording.jumpTimes must be in
+  /// ascending frame order or later jumps are missed.
   /// </summary>
   public void nextJumpEvent () {
-    if (jumpCounter < recording.jumpTimes.Count) {
-      currentJumpTime = recording.jumpTimes[jumpCounter];
+    if (jumpCounter < playbackRecording.jumpTimes.Count) {
+      currentJumpTime = playbackRecording.jumpTimes[jumpCounter];
     }
     else {
       currentJumpTime = -1;

@@ -19,10 +19,10 @@ public class ScoreLine : MonoBehaviour
     {
         int pos = user.playerPosition;
         int posID = pos;
-        // Ranks above 20 pick their suffix from pos - 20, so 21 gives "21st" and 22 gives "22nd";
-        // 11 to 13 and 20 get "th".
+        // Ranks above 20 pick their suffix from the last digit, so 21 gives "21st" and 32 gives
+        // "32nd"; 11 to 13 and 20 get "th".
         if (pos > 20)
-            posID = posID - 20;
+            posID = posID % 10;
 
         if (isPlayer)
         {

@@ -279,7 +279,7 @@ public class UI_game : MonoBehaviour{
 		tutorialTilt.transform.GetComponentInChildren<HelpPhone>().isAnimating = false;
 
 		closeBtn.gameObject.SetActive(true);
-		retrySmallBtn.gameObject.SetActive(true);
+		retrySmallBtn.gameObject.SetActive(manager.levelType == LevelTypes.CAMPAIGN);
 		if(manager.levelType == LevelTypes.CAMPAIGN){
 			retrySmallBtn.gameObject.SetActive(true);
 		}else{

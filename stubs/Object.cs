@@ -114,18 +114,18 @@ namespace UnityEngine
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
         public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
 
-        public T[] GetComponentsInChildren<T>()
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = new List<T>();
-            Collect(this, found, true);
+            Collect(this, found, true, includeInactive);
             return found.ToArray();
         }
 
-        static void Collect<T>(GameObject go, List<T> found, bool self)
+        static void Collect<T>(GameObject go, List<T> found, bool self, bool includeInactive)
         {
-            if (!self && !go.activeSelf) return;
+            if (!self && !includeInactive && !go.activeSelf) return;
             found.AddRange(go.components.OfType<T>());
-            foreach (Transform child in go.transform.children.ToArray()) Collect(child.gameObject, found, false);
+            foreach (Transform child in go.transform.children.ToArray()) Collect(child.gameObject, found, false, includeInactive);
         }
 
         public static GameObject Find(string name)
@@ -147,7 +147,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
     }
 
     public class Behaviour : Component

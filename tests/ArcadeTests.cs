@@ -38,7 +38,7 @@ public class ArcadeTests
     public void RowsFollowTheDifficultyOddsNeverRepeatHardOrComboAndStayBareUpToRow7()
     {
         Profile.Fresh();
-        Random.InitState(2);
+        Random.InitState(14);
         Host.Start("ARCADE");
         LevelManager m = LevelManager.instance;
         var rows = Object.FindObjectsOfType<GameRow>().Where(r => r.rowID > 0).ToList();
@@ -64,6 +64,15 @@ public class ArcadeTests
         Assert.Contains("HARD", kinds);
         for (int i = 1; i < kinds.Length; i++)
             Assert.False(kinds[i] == kinds[i - 1] && (kinds[i] == "HARD" || kinds[i] == "COMBO"), "row " + (i + 1));
+
+        // A double row's random z offset moves its two sides in opposite directions.
+        var shifted = Object.FindObjectsOfType<GameRowDouble>().Where(d => d.GetComponent<GameRowRules>().randomnessY != 0).ToList();
+        Assert.Contains(shifted, d => d.leftPlatform.localPosition.z != 0f);
+        Assert.All(shifted, d => Assert.Equal(-d.leftPlatform.localPosition.z, d.rightPlatform.localPosition.z));
+        // A fixed layout's own items, left at ground level, are lifted to 0.2 like random coins.
+        PowerItem[] fixedItems = Object.FindObjectsOfType<GameRowRules>().Where(r => !r.isRandom).SelectMany(r => r.GetComponentsInChildren<PowerItem>()).ToArray();
+        Assert.NotEmpty(fixedItems);
+        Assert.All(fixedItems, p => Assert.Equal(0.2f, p.transform.localPosition.y));
     }
 
     [Fact]

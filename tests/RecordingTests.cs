@@ -30,16 +30,22 @@ public class RecordingTests
             Host.Start("L_3");
             Player opponent = Object.FindObjectsOfType<Player>().Single(p => !p.isPlayer && p.recording != null);
             Rigidbody body = opponent.sphere.GetComponent<Rigidbody>();
+            // A racer with no recording of its own replays the same run as a ghost.
+            Player ghost = Object.FindObjectsOfType<Player>().First(p => !p.isPlayer && p.recording == null);
+            ghost.initGhostRecording(opponent.recording);
+            ghost.init(ghost.playerID);
+            Rigidbody ghostBody = ghost.sphere.GetComponent<Rigidbody>();
             Host.Run("tilt=-1");
-            bool jumped = false, boosted = false;
+            bool jumped = false, boosted = false, ghostJumped = false;
             while (opponent.framecount <= recorded.jumpTimes[0] + 1 || opponent.framecount <= recorded.boostTimes[0] + 1)
             {
                 Host.Frames(1);
                 jumped |= opponent.framecount == recorded.jumpTimes[0] + 1 && body.velocity.y > 0f;
                 boosted |= opponent.framecount == recorded.boostTimes[0] + 1 && opponent.isBoosting;
+                ghostJumped |= ghost.framecount == recorded.jumpTimes[0] + 1 && ghostBody.velocity.y > 0f;
             }
             Host.Frames(20);
-            Assert.True(jumped && boosted);
+            Assert.True(jumped && boosted && ghostJumped);
             Assert.Equal(recorded.positionsX[opponent.framecount - 10], opponent.sphere.transform.position.x, 1);
         }
         finally

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.Net;
 using UnityEngine;
 using UnityEngine.UI;
@@ -44,8 +45,15 @@ public class ServiceTests
             Profile.now = today.AddDays(-20);
             Post("rival-5", "Rival", 90000);
             Profile.now = today.AddDays(-3);
-            DBHandler.insertResult(80000);
-            Assert.True(Profile.Until(() => GameManager.playerData.dailyBest == 80000));
+            // On a device whose culture writes a decimal comma, the result is sent and kept as it was.
+            var culture = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = comma;
+            DBHandler.insertResult(80000.25f);
+            CultureInfo.CurrentCulture = culture;
+            Assert.True(Profile.Until(() => GameManager.playerData.dailyBest == 80000.25f));
             Profile.now = today;
             Host.Start("ARCADE");
             Host.Run("tilt=-1");
