@@ -206,11 +206,10 @@ public class LevelManager : MonoBehaviour {
 
 		aiSpeedModifier = 1f;
 
-		List<string> temp = new List<string>();
-		temp.Add("SLOW");
-		temp.Add("MEDIUM");
-		temp.Add("FAST");
-		aiFileNames = temp;
+		aiFileNames = new List<string>();
+		aiFileNames.Add("SLOW");
+		aiFileNames.Add("MEDIUM");
+		aiFileNames.Add("FAST");
 	}
 
 	void Awake () {
@@ -240,9 +239,7 @@ public class LevelManager : MonoBehaviour {
 
 	public GameObject getPlayer() {
 
-		GameObject player_obj = Instantiate(Resources.Load("prefabs/Player",(typeof(GameObject)))) as GameObject;
-
-        return player_obj;
+		return Instantiate(Resources.Load("prefabs/Player",(typeof(GameObject)))) as GameObject;
 	}
 
 	public void spawnBullet(Vector3 position) {
@@ -285,8 +282,7 @@ public class LevelManager : MonoBehaviour {
 			UI_game.recordingText.gameObject.SetActive (false);
 		}
 
-		GameObject player_obj = getPlayer ();
-		player = player_obj;
+		player = getPlayer ();
 		player.AddComponent<CameraFollow> ();
 		playerClass = player.GetComponent<Player> ();
 		playerClass.isPlayer = true;
@@ -303,8 +299,7 @@ public class LevelManager : MonoBehaviour {
 					isMoving = true;
 				}
 
-				GameObject gameObj = ch.gameObject;
-				Renderer[] objRenderers = gameObj.GetComponentsInChildren<Renderer>();
+				Renderer[] objRenderers = ch.gameObject.GetComponentsInChildren<Renderer>();
 
 				foreach( Renderer rend in objRenderers )
 				{
@@ -658,22 +653,20 @@ public class LevelManager : MonoBehaviour {
 			colorID = LEVELS.COLOR_EMISSIONS_CHARACTERS.Length - 1;
 		}
 
-		Vector3 vector = LEVELS.COLOR_EMISSIONS_CHARACTERS[colorID];
-		return vector;
+		return LEVELS.COLOR_EMISSIONS_CHARACTERS[colorID];
 	}
 
 	/// <summary>
 	/// Called with areaID-1, so area 1 maps to entry 0. Areas beyond the table reuse the last
 	/// colour.
 	/// </summary>
-	public Vector3 getColorValues(int difficultyID) {
+	public Vector3 getColorValues(int areaIndex) {
 
-		if (difficultyID >= LEVELS.COLOR_EMISSIONS_CAMPAIGN.Length) {
-			difficultyID = LEVELS.COLOR_EMISSIONS_CAMPAIGN.Length - 1;
+		if (areaIndex >= LEVELS.COLOR_EMISSIONS_CAMPAIGN.Length) {
+			areaIndex = LEVELS.COLOR_EMISSIONS_CAMPAIGN.Length - 1;
 		}
 
-		Vector3 vector = LEVELS.COLOR_EMISSIONS_CAMPAIGN[difficultyID];
-		return vector;
+		return LEVELS.COLOR_EMISSIONS_CAMPAIGN[areaIndex];
 	}
 
 	/// <summary>
@@ -895,14 +888,14 @@ public class LevelManager : MonoBehaviour {
 
 				// While recording, the player takes the start box of the speed being recorded,
 				// matching the slot that recording later fills: FAST 1, MEDIUM 2, SLOW 3.
-				int sp = 3;
+				int startBoxIndex = 3;
 				if (currentRecordingAI == AISpeeds.FAST) {
-					sp = 1;
+					startBoxIndex = 1;
 				} else if (currentRecordingAI == AISpeeds.MEDIUM) {
-					sp = 2;
+					startBoxIndex = 2;
 				}
 					
-				player.transform.position = startBoxes.GetComponent<StartBoxes> ().getStartPosition (sp);
+				player.transform.position = startBoxes.GetComponent<StartBoxes> ().getStartPosition (startBoxIndex);
 			} else {
 				player.transform.position = startBoxes.GetComponent<StartBoxes> ().getStartPosition (numOpponents + 1);
 			}
@@ -1515,9 +1508,9 @@ public class LevelManager : MonoBehaviour {
 					// plus extras. For example, z = -300 with bonus 1.5 gives 150.
 					float distance = Mathf.Abs (sphere.transform.position.z) / 3f;
 
-					float challengeModifier = Mathf.Round (distance * sphereClass.character.getBonus());
+					float distanceScore = Mathf.Round (distance * sphereClass.character.getBonus());
 
-					score = challengeModifier + scoreExtra;
+					score = distanceScore + scoreExtra;
 
 					// Each increaseBonus adds 0.1 to the combo rate, and an active combo item adds
 					// 1 before multiplying. Counter 5 with multiplier 2 gives (0.5+1)*2 = 3,
@@ -1845,14 +1838,14 @@ public class LevelManager : MonoBehaviour {
 
 		floorPart_obj.transform.position = new Vector3(floorPart_obj.transform.position.x, floorPart_obj.transform.position.y, startPosition);
 
-		int hidden = 1;
+		int instructionPartIndex = 1;
 		if (floorPart_obj.GetComponent<FloorPart>()) {
 
 			GameObject tutText = floorPart_obj.GetComponent<FloorPart> ().tutorialText;
 		
 			// Only the piece built when the count equals 1 (the second piece of a fresh floor)
 			// shows instruction text; all others hide it.
-			if (numFloorParts == hidden) {
+			if (numFloorParts == instructionPartIndex) {
 
 				string instructionText = string.Empty;
 
@@ -1940,7 +1933,7 @@ public class LevelManager : MonoBehaviour {
 
 		numFloorParts++;
 
-		floorParts.Add(floorPart_obj as GameObject);
+		floorParts.Add(floorPart_obj);
 
 		lastFloorPartPosition = floorPart_obj.transform.position;
 	}
@@ -2052,9 +2045,9 @@ public class LevelManager : MonoBehaviour {
 
 	}
 
-	public void buildGameRows(int num) {
+	public void buildGameRows(int rowCount) {
 
-		for (int i = 0; i < num; i++) {
+		for (int i = 0; i < rowCount; i++) {
 
 			GameObject gameRow_obj = Instantiate(Resources.Load("Prefabs/Platforms/ARCADE/BLANK",(typeof(GameObject)))) as GameObject;
 			gameRow_obj.transform.parent = platforms.gameObject.transform;
@@ -2070,7 +2063,7 @@ public class LevelManager : MonoBehaviour {
 			GameRow gameRowClass = gameRow_obj.GetComponent<GameRow> ();
 			gameRowClass.init (gameRowNumber, true);
 
-			if (i == num/2) {
+			if (i == rowCount/2) {
 				gameRowClass.isFlag = true;
 			}
 
@@ -2082,17 +2075,17 @@ public class LevelManager : MonoBehaviour {
 
 				//Chance to spawn Coins
 
-				int num2 = UnityEngine.Random.Range (0, 10000);
+				int coinRoll = UnityEngine.Random.Range (0, 10000);
 
-				if (num2 < GAMERULES.COIN_CHANCE_3) {
+				if (coinRoll < GAMERULES.COIN_CHANCE_3) {
 					gameRowClass.buildCoinRow (3);
 				}
 
 
 				//Chance to spawn Power
 
-				int num3 = UnityEngine.Random.Range (0, 10000);
-				if (num3 < GAMERULES.POWER_CHANCE) {
+				int powerRoll = UnityEngine.Random.Range (0, 10000);
+				if (powerRoll < GAMERULES.POWER_CHANCE) {
 
 					GAMERULES.POWER_TYPES powerType = GAMERULES.getPowerType ();
 					int tier = 1;
@@ -2100,15 +2093,15 @@ public class LevelManager : MonoBehaviour {
 					if (powerType == GAMERULES.POWER_TYPES.ITEM) {
 						GAMERULES.ITEM_TYPES itemType = GAMERULES.ITEM_TYPES.COMBO;
 
-						int num4 = UnityEngine.Random.Range (0, 3);
+						int itemRoll = UnityEngine.Random.Range (0, 3);
 
-						if (num4 == 0) {
+						if (itemRoll == 0) {
 							itemType = GAMERULES.ITEM_TYPES.COMBO;
 							tier = RandomUtil.getTierNumber (GAMERULES.POWER_TIERS_COMBO);
-						} else if (num4 == 1) {
+						} else if (itemRoll == 1) {
 							itemType = GAMERULES.ITEM_TYPES.AIRSTRIKE;
 							tier = RandomUtil.getTierNumber (GAMERULES.POWER_TIERS_AIRSTRIKE);
-						} else if (num4 == 2) {
+						} else if (itemRoll == 2) {
 							itemType = GAMERULES.ITEM_TYPES.SHIELD;
 						}
 
@@ -2141,9 +2134,7 @@ public class LevelManager : MonoBehaviour {
 					isMoving = true;
 				}
 
-				GameObject gameObj = ch.gameObject;
-
-				Renderer rend = gameObj.GetComponent<Renderer>();
+				Renderer rend = ch.gameObject.GetComponent<Renderer>();
 
 				foreach (Material mat in rend.materials)
 				{
@@ -2347,9 +2338,9 @@ public class LevelManager : MonoBehaviour {
 
 		// Six bullets per wave spread evenly across x -4.3 to 4.3 (step 1.72), 5.5 ahead of the
 		// ball, 0.15 s apart.
-		float div = (1f/(airstrikeTarget-1f))*8.6f;
+		float bulletSpacing = (1f/(airstrikeTarget-1f))*8.6f;
 
-		float posX = div*airstrikeCount;
+		float posX = bulletSpacing*airstrikeCount;
 
 		posX -= 4.3f;
 
@@ -2388,13 +2379,13 @@ public class LevelManager : MonoBehaviour {
 		for (int i = 1; i <= numOpponents; i++) {
 
 			string fileName = aiFileNames [i - 1];
-			string speed = "Recordings/"+GameManager.currentLevelData.levelID + "/" + fileName;
+			string recordingPath = "Recordings/"+GameManager.currentLevelData.levelID + "/" + fileName;
 
-			RecordingScriptable ra = Resources.Load (speed) as RecordingScriptable;
+			RecordingScriptable recordingAsset = Resources.Load (recordingPath) as RecordingScriptable;
 
-			if (ra != null) {
+			if (recordingAsset != null) {
 
-				Recording recordingData = ra.recording;
+				Recording recordingData = recordingAsset.recording;
 
 				Recording record = new Recording ();
 				record.init (recordingData);
@@ -2405,7 +2396,7 @@ public class LevelManager : MonoBehaviour {
 
 			} else {
 
-				Debug.Log ("ERROR LOADING RECORDING: " + speed);
+				Debug.Log ("ERROR LOADING RECORDING: " + recordingPath);
 			}
 
 
