@@ -38,18 +38,18 @@ public class Bullet : MonoBehaviour {
         {
             return;
         }
-        float distance = transform.position.z;
-        distance = distance - (Time.deltaTime * speed);
+        float newZ = transform.position.z;
+        newZ = newZ - (Time.deltaTime * speed);
 
-        Vector3 newTransform = new Vector3(transform.position.x, 0f, transform.position.z);
-        Vector3 laserTransform = new Vector3(transform.position.x, 0f, distance);
+        Vector3 oldPos = new Vector3(transform.position.x, 0f, transform.position.z);
+        Vector3 newPos = new Vector3(transform.position.x, 0f, newZ);
 
         // Two parallel linecasts 0.15 to each side give the thin bullet some width, so blocks hit
         // off-centre are not tunnelled through.
-        Vector3 offsetLeftOld = new Vector3(newTransform.x-0.15f, 0.1f, newTransform.z);
-        Vector3 offsetLeftNew = new Vector3(laserTransform.x - 0.15f, 0.1f, laserTransform.z);
-        Vector3 offsetRightOld = new Vector3(newTransform.x + 0.15f, 0.1f, newTransform.z);
-        Vector3 offsetRightNew = new Vector3(laserTransform.x + 0.15f, 0.1f, laserTransform.z);
+        Vector3 offsetLeftOld = new Vector3(oldPos.x-0.15f, 0.1f, oldPos.z);
+        Vector3 offsetLeftNew = new Vector3(newPos.x - 0.15f, 0.1f, newPos.z);
+        Vector3 offsetRightOld = new Vector3(oldPos.x + 0.15f, 0.1f, oldPos.z);
+        Vector3 offsetRightNew = new Vector3(newPos.x + 0.15f, 0.1f, newPos.z);
 
         int layerMask = -5;
         if (Physics.Linecast(offsetLeftOld, offsetLeftNew, out hit)==true || Physics.Linecast(offsetRightOld, offsetRightNew, out hit) == true)
@@ -66,7 +66,7 @@ public class Bullet : MonoBehaviour {
                 return;
             }
         }
-        transform.position = laserTransform;
+        transform.position = newPos;
     }
 
     void destroyBullet()

@@ -75,7 +75,7 @@ public class Draggable : MonoBehaviour
     /// </summary>
     public void setDefaultDragging()
     {
-        maxX = 4.55f;
+        maxX = GAMERULES.LEVEL_MAX_X;
         minX = -maxX;
     }
 
@@ -360,7 +360,7 @@ void Update()
         }
         if (tiltControls && manager.gameStarted)
         {
-            float curSpeed;
+            float targetX;
             Vector3 tiltDir = new Vector3(Input.acceleration.x, 0, 0f);
             // The tilt is smoothed toward the raw reading at rate 6 per second. The sign flips
             // when the screen faces down.
@@ -389,14 +389,14 @@ void Update()
             // x = -0.125 gives maxX/2. Tilting left moves the ball right, and the reverse.
             if (x < 0)
             {
-                curSpeed = maxX * (Mathf.Abs(x)/ borderLimit);
+                targetX = maxX * (Mathf.Abs(x)/ borderLimit);
             }
             else
             {
-                curSpeed = -maxX * (Mathf.Abs(x) / borderLimit);
+                targetX = -maxX * (Mathf.Abs(x) / borderLimit);
             }
 
-            ballPosition.position = new Vector3(curSpeed, ballPosition.position.y, ballPosition.position.z); 
+            ballPosition.position = new Vector3(targetX, ballPosition.position.y, ballPosition.position.z); 
         }
 
         if (firePressed)
@@ -425,10 +425,10 @@ void Update()
 
         // The drag delta since the last frame is converted to viewport units and inverted by
         // -1.25. The origin is reset at the end, so the movement is incremental.
-        Vector3 pos = manager.camera.ScreenToViewportPoint(Input.mousePosition - dragOrigin);
+        Vector3 dragDelta = manager.camera.ScreenToViewportPoint(Input.mousePosition - dragOrigin);
         float xSpeedCoef = -1.25f;
 
-        distanceMovedX += pos.x * xSpeedCoef * dragSpeed;
+        distanceMovedX += dragDelta.x * xSpeedCoef * dragSpeed;
         if (distanceMovedX > maxX)
         {
             distanceMovedX = maxX;
@@ -443,19 +443,19 @@ void Update()
         Vector3 moveTarget = Vector3.MoveTowards(targetTransform.position, move, distDeltaSpeed);
         Vector3 dir = new Vector3(moveTarget.x, 0f, 0f) - new Vector3(targetTransform.position.x, 0f, 0f);
         direction = dir.normalized;
-        float ballDistI = ballRadius * 1f + dir.magnitude;
+        float castDistance = ballRadius * 1f + dir.magnitude;
         direction *= -1;
 
         RaycastHit hit;
         bool hasCollision = false;
         dir = new Vector3(moveTarget.x, 0f, 0f) - new Vector3(targetTransform.position.x, 0f, 0f);
         direction = dir.normalized;
-        ballDistI = ballRadius * 1f + dir.magnitude;
+        castDistance = ballRadius * 1f + dir.magnitude;
         // In campaign levels a linecast along the move direction detects walls, and the ball is
         // pushed back so its edge rests against the hit point instead of passing through.
         if(manager.levelType == LevelManager.LevelTypes.CAMPAIGN)
         {
-            Physics.Linecast(ballPosition.position, ballPosition.position - (ballDistI * direction * -1f), out hit);
+            Physics.Linecast(ballPosition.position, ballPosition.position - (castDistance * direction * -1f), out hit);
             if (hit.collider != null && hit.collider.gameObject.GetComponent<WallCollider>())
             {
 

@@ -454,10 +454,10 @@ public class Player : MonoBehaviour {
 
       if (!finished && Input.GetMouseButtonUp (0)) {
 
-        Vector2 newVector = new Vector2 (Input.mousePosition.x, Screen.height - Input.mousePosition.y);
+        Vector2 tapPos = new Vector2 (Input.mousePosition.x, Screen.height - Input.mousePosition.y);
 
         // Taps in the top 12% of the screen or the outer 8% on each side are ignored.
-        if (newVector.y > Screen.height * 0.12f && newVector.x > Screen.width * 0.08f && newVector.x < Screen.width * 0.92f) {
+        if (tapPos.y > Screen.height * 0.12f && tapPos.x > Screen.width * 0.08f && tapPos.x < Screen.width * 0.92f) {
 
           // With tilt controls, the first valid tap after the tutorial starts the race instead of
           // jumping.
@@ -517,23 +517,22 @@ public class Player : MonoBehaviour {
 
     //calculate future z
     float futureZ = transform.position.z;
-    float tempSpeed = currentSpeed;
 
     // The track runs toward negative z, so moving forward means lowering z.
-    futureZ -= Time.deltaTime * tempSpeed;
+    futureZ -= Time.deltaTime * currentSpeed;
 
     RaycastHit xHit;
     Vector3 start = new Vector3 (sphere.transform.position.x, sphere.transform.position.y, transform.position.z);
 
-    Vector3 start2 = new Vector3 (sphere.transform.position.x, sphere.transform.position.y, futureZ);
+    Vector3 end = new Vector3 (sphere.transform.position.x, sphere.transform.position.y, futureZ);
 
     // Two parallel rays 0.37 either side of the ball's centre cover its width along the path it
     // will travel this frame.
     Vector3 linecastStart1 = new Vector3 (start.x - 0.37f, start.y, start.z);
-    Vector3 linecastEnd1 = new Vector3 (start2.x - 0.37f, start2.y, start2.z);
+    Vector3 linecastEnd1 = new Vector3 (end.x - 0.37f, end.y, end.z);
 
     Vector3 linecastStart2 = new Vector3 (start.x + 0.37f, start.y, start.z);
-    Vector3 linecastEnd2 = new Vector3 (start2.x + 0.37f, start2.y, start2.z);
+    Vector3 linecastEnd2 = new Vector3 (end.x + 0.37f, end.y, end.z);
 
     if (isPlayer && !finished) {
 
