@@ -586,18 +586,18 @@ public class GameRow : MonoBehaviour
         int foundDiff = 0;
         while (!foundDif)
         {
-            int tempRand = UnityEngine.Random.Range(0, 10000);
-            if (tempRand < 120)
+            int difficultyRoll = UnityEngine.Random.Range(0, 10000);
+            if (difficultyRoll < 120)
             {
                 //combos
                 foundDiff = 3;
             }
-            else if (tempRand < 400)
+            else if (difficultyRoll < 400)
             {
                 //hards
                 foundDiff = 2;
             }
-            else if (tempRand < 7500)
+            else if (difficultyRoll < 7500)
             {
                 //mains
                 foundDiff = 0;
@@ -674,7 +674,7 @@ public class GameRow : MonoBehaviour
 
 
         // Coins are spaced 14/5 = 2.8 apart in z and 5/5 = 1 apart in x on the diagonal.
-        float splitX = distBetweenZ / 5;
+        float splitZ = distBetweenZ / 5;
         float splitXbetween = marginBetweenX / 5;
         float startX = -(marginBetweenX / 2);
         float startZ = -(distBetweenZ / 2) + transform.position.z + UnityEngine.Random.Range(-3, 3);
@@ -717,7 +717,7 @@ public class GameRow : MonoBehaviour
             {
                 if (typeChoice == 0)
                 {
-                    curZ += splitX;
+                    curZ += splitZ;
                 }
                 else if (typeChoice == 1)
                 {
@@ -729,20 +729,20 @@ public class GameRow : MonoBehaviour
                     {
                         curX += splitXbetween;
                     }
-                    curZ += splitX;
+                    curZ += splitZ;
                 }
                 else if (typeChoice == 2)
                 {
                     if (bToggler)
                     {
                         // The zigzag alternates between startX and startX plus 1.75.
-                        curX = startX + (splitXbetween * 1.75f); ;
+                        curX = startX + (splitXbetween * 1.75f);
                     }
                     else
                     {
                         curX = startX;
                     }
-                    curZ += splitX;
+                    curZ += splitZ;
                 }
             }
             bToggler = !bToggler;

@@ -89,9 +89,9 @@ public class GameRowPart : MonoBehaviour
 			GetComponentInChildren<PlatformMoving>().isActive = false;
 		}
 		
-		Rigidbody ra = GetComponent<Rigidbody>();
-		ra.useGravity = false;
-		ra.isKinematic = false;
+		Rigidbody body = GetComponent<Rigidbody>();
+		body.useGravity = false;
+		body.isKinematic = false;
 		
 		gameObject.layer = 2;
 		
@@ -101,8 +101,8 @@ public class GameRowPart : MonoBehaviour
 		randomness *= 0.1f;
 		direction += Vector3.right * randomness;
 		
-		ra.AddForceAtPosition(direction * (40f * speed), new Vector3(hitPoint.x, transform.position.y, transform.position.z));
-		ra.AddTorque(-Vector3.forward * (1f * speed));
+		body.AddForceAtPosition(direction * (40f * speed), new Vector3(hitPoint.x, transform.position.y, transform.position.z));
+		body.AddTorque(-Vector3.forward * (1f * speed));
 		
 		// Detached so the piece no longer follows its row while flying.
 		transform.parent = null;

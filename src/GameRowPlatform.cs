@@ -31,11 +31,11 @@ public class GameRowPlatform : MonoBehaviour
 		// Renderers are collected once; only those enabled now are later shown and hidden.
 		if(!inited)
 		{
-			Renderer[] tmp = GetComponentsInChildren<Renderer>();
+			Renderer[] childRenderers = GetComponentsInChildren<Renderer>();
 			allRenderers = new List<Renderer>();
 			texts = GetComponentsInChildren<Canvas>();
 
-			foreach(Renderer renderer in tmp)
+			foreach(Renderer renderer in childRenderers)
 			{
 				if(renderer.enabled)
 				{

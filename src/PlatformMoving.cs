@@ -66,7 +66,7 @@ public class PlatformMoving : MonoBehaviour
 
 
         // && binds before ||, so reverse alone always starts the platform moving left. Otherwise
-        // it needs a RUN level with randomized set, plus either leftDirection or a 50% roll.
+        // it needs an ARCADE level with randomized set, plus either leftDirection or a 50% roll.
         if ((leftDirection || Random.Range(0, 2) == 0) && (manager.levelType == LevelManager.LevelTypes.ARCADE && randomized)||reverse)
         {
             movingLeft = true;
