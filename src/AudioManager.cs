@@ -355,22 +355,22 @@ public class AudioManager : MonoBehaviour
                 }
 
                 bool useIcon = true;
-                int placeOffset = 0;
+                int hourOffset = 0;
 
                 // Moves the reminder out of the night: after 21:00 it fires 3 hours earlier, e.g.
                 // at 23:00 it is set for 21:00 next day; before 08:00 it is pushed to about 10:00,
                 // e.g. at 05:00 the delay is 24 + 5 = 29 hours.
                 if (System.DateTime.Now.Hour > 21)
                 {
-                    placeOffset = -3;
+                    hourOffset = -3;
                 }
                 else if (System.DateTime.Now.Hour < 8)
                 {
-                    placeOffset = 10 - System.DateTime.Now.Hour;
+                    hourOffset = 10 - System.DateTime.Now.Hour;
                 }
                 // Clears earlier reminders so only one is pending.
                 NotificationManager.CancelAll();
-                NotificationManager.SendWithAppIcon(TimeSpan.FromHours(24 + placeOffset),
+                NotificationManager.SendWithAppIcon(TimeSpan.FromHours(24 + hourOffset),
                   "Nitro Tunnel",
                    shortMessage,
                    new Color(0, 0.6f, 1),

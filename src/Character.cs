@@ -20,11 +20,7 @@ public class Character : ScriptableObject
     public float getBonus()
     {
 
-        float _characterMaxSpeed = characterSpeed;
-
-        float combinedBoost = Mathf.Pow(_characterMaxSpeed, 1.3f);
-
-        return combinedBoost;
+        return Mathf.Pow(characterSpeed, 1.3f);
 
     }
 

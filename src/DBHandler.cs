@@ -164,9 +164,9 @@ public static class DBHandler  {
     static void nextQueue()
     {
         if (queue.Count > 0) { 
-            System.ComponentModel.BackgroundWorker w = new System.ComponentModel.BackgroundWorker(); 
-            w.DoWork += new System.ComponentModel.DoWorkEventHandler(bw_DoWork); 
-            w.RunWorkerAsync(); 
+            System.ComponentModel.BackgroundWorker worker = new System.ComponentModel.BackgroundWorker(); 
+            worker.DoWork += new System.ComponentModel.DoWorkEventHandler(bw_DoWork); 
+            worker.RunWorkerAsync(); 
         }
     }
 

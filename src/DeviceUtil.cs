@@ -8,9 +8,7 @@ public static class DeviceUtil {
             return 0;
         float screenWidth = Screen.width / Screen.dpi;
         float screenHeight = Screen.height / Screen.dpi;
-        float diagonalInches = Mathf.Sqrt (Mathf.Pow (screenWidth, 2) + Mathf.Pow (screenHeight, 2));
-
-		return diagonalInches;
+        return Mathf.Sqrt (Mathf.Pow (screenWidth, 2) + Mathf.Pow (screenHeight, 2));
 	}
 
 	public static bool isTablet(){

@@ -73,23 +73,23 @@ public class GAMERULES {
         // The roll covers 0..9999, not the 0-5000 noted above for the other chances.
         int chance = UnityEngine.Random.Range(0, 10000);
 
-        int temp = 1;
+        int tier = 1;
 
         for (int i = 0; i < POWER_TYPE_CHANCES.Length; i++) {
             if (chance < POWER_TYPE_CHANCES[i]) {
-                temp += 1;
+                tier += 1;
             }
         }
 
-        if (temp == 1)
+        if (tier == 1)
         {
             powerType = POWER_TYPES.BOOSTER;
         }
-        else if (temp == 2)
+        else if (tier == 2)
         {
             powerType = POWER_TYPES.ITEM;
         }
-        else if (temp == 3) {
+        else if (tier == 3) {
             powerType = POWER_TYPES.JUMP;
         }
 

@@ -114,13 +114,13 @@ public static class GameManager {
         for (int i = 0; i < playerData.levels.Count;i++) {
             if (playerData.levels[i].levelID == currentLevelProgress.levelID)
             {
-                LevelProgress nl = new LevelProgress();
-                nl.levelID = currentLevelProgress.levelID;
-                nl.numStars = currentLevelProgress.numStars;
-                nl.result = currentLevelProgress.result;
-                nl.completed = currentLevelProgress.completed;
-                nl.bestPosition = currentLevelProgress.bestPosition;
-                playerData.levels[i] = nl;
+                LevelProgress progressCopy = new LevelProgress();
+                progressCopy.levelID = currentLevelProgress.levelID;
+                progressCopy.numStars = currentLevelProgress.numStars;
+                progressCopy.result = currentLevelProgress.result;
+                progressCopy.completed = currentLevelProgress.completed;
+                progressCopy.bestPosition = currentLevelProgress.bestPosition;
+                playerData.levels[i] = progressCopy;
                 found = true;
                 break;
             }
