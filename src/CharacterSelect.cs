@@ -29,8 +29,8 @@ public class CharacterSelect : MonoBehaviour {
         characters = new ArrayList();
         updateCoinText();
 		exitBtn.onClick.AddListener(()=>exit());
-		Ball[] components = FindObjectsOfType<Ball>();
-		foreach (Ball c in components) {
+		Ball[] balls = FindObjectsOfType<Ball>();
+		foreach (Ball c in balls) {
 			CharacterSelectItem csi = c.gameObject.AddComponent<CharacterSelectItem>();
 			c.gameObject.transform.eulerAngles = new Vector3(0, 90, 0);
 			characters.Add(c.gameObject);
@@ -186,16 +186,16 @@ public class CharacterSelect : MonoBehaviour {
             }
 
             GameObject ob = getCharacterByID(buttonID);
-            Character bond = ob.GetComponent<Ball>().character;
+            Character character = ob.GetComponent<Ball>().character;
 
-            int cost = bond.characterCost;
+            int cost = character.characterCost;
 
-            string extraInfo = "Speed:"+bond.getSpeed()+"\n";
-            if(bond.characterSpeed > 1f)
+            string extraInfo = "Speed:"+character.getSpeed()+"\n";
+            if(character.characterSpeed > 1f)
             {
 
                 // Bonus is shown only for speed above 1, as a whole percent over 100.
-                extraInfo += "Score:+"+((Mathf.Round(bond.getBonus() * 100f))-100f)+"%";
+                extraInfo += "Score:+"+((Mathf.Round(character.getBonus() * 100f))-100f)+"%";
 
             }
 
@@ -207,7 +207,7 @@ public class CharacterSelect : MonoBehaviour {
         Color musicNoteColor = musicNotes[0].GetComponent<Text>().color;
         musicNoteColor = new Color(musicNoteColor.r, musicNoteColor.g, musicNoteColor.b, 1f);
 
-        Color musicNoteColor2 = new Color(musicNoteColor.r, musicNoteColor.g, musicNoteColor.b, 0.5f);
+        Color musicNoteColorFaded = new Color(musicNoteColor.r, musicNoteColor.g, musicNoteColor.b, 0.5f);
 
         // musicNotes are matched to character ids starting at 1: the current one is opaque, the
         // rest half transparent.
@@ -220,7 +220,7 @@ public class CharacterSelect : MonoBehaviour {
                 musicNote.GetComponent<Text>().color = musicNoteColor;
             } else
             {
-                musicNote.GetComponent<Text>().color = musicNoteColor2;
+                musicNote.GetComponent<Text>().color = musicNoteColorFaded;
             }
         }
 

@@ -40,8 +40,8 @@ public class CharacterSelectItem : MonoBehaviour {
             RaycastHit hit;
             // The ray reaches 0.1 past the collider's half height, so it only hits when touching
             // the floor.
-            float _dist = distToGround + 0.1f;
-			if (Physics.Raycast(transform.position, -Vector3.up, out hit, _dist)) {
+            float rayLength = distToGround + 0.1f;
+			if (Physics.Raycast(transform.position, -Vector3.up, out hit, rayLength)) {
 
 				// Trigger colliders do not count as ground.
 				if (hit.collider.gameObject.GetComponent<Collider> ().isTrigger) {

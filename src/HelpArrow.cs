@@ -5,8 +5,8 @@ using UnityEngine;
 /// </summary>
 public class HelpArrow : MonoBehaviour {
 
-    private float startPosX;
-    private bool stateLeft;
+    private float startPosY;
+    private bool stateUp;
     public GameObject arrow;
 
     // Use this for initialization
@@ -24,12 +24,12 @@ public class HelpArrow : MonoBehaviour {
     }
 
     /// <summary>
-    /// startPosX actually stores the arrow's Y position; the arrow bobs up 1 unit and back.
+    /// The arrow bobs up 1 unit from its starting Y position and back.
     /// </summary>
     public void startAnimation()
     {
-        startPosX = arrow.transform.position.y;
-        stateLeft = true;
+        startPosY = arrow.transform.position.y;
+        stateUp = true;
         animate();
     }
 
@@ -44,21 +44,21 @@ public class HelpArrow : MonoBehaviour {
         float tweenTime = 0.3f;
         float dest;
 
-        if (stateLeft)
+        if (stateUp)
         {
-            dest = startPosX+1f;
+            dest = startPosY+1f;
             tweenTime = 0.25f;
             LeanTween.moveY(arrow, dest, tweenTime).setEaseOutCubic();
         }
         else
         {
-            dest = startPosX;
+            dest = startPosY;
             tweenTime = 0.4f;
             LeanTween.moveY(arrow, dest, tweenTime).setEaseInCubic();
         }
         
 
-        stateLeft = !stateLeft;
+        stateUp = !stateUp;
         // The loop reschedules every 0.5 s, and only a destroyed arrow ends it. The 0.4 s return
         // tween fits inside that interval.
         LeanTween.delayedCall(0.5f, animate);

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class HelpPhone : MonoBehaviour {
 
-    private float startPosX;
+    private float startPosY;
     private bool stateLeft;
     public GameObject phone;
     public bool isAnimating;
@@ -30,7 +30,7 @@ public class HelpPhone : MonoBehaviour {
     /// </summary>
     public void startAnimation()
     {
-        startPosX = phone.transform.position.y;
+        startPosY = phone.transform.position.y;
         stateLeft = true;
         isAnimating = true;
         animate();

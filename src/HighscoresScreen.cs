@@ -133,11 +133,11 @@ public class HighscoresScreen : MonoBehaviour {
 
         for (int i = 0; i < currentList.Count; i++)
         {
-            HighscoresUser u = currentList[i];
+            HighscoresUser user = currentList[i];
 
             // Rows are found by name, HighscoresUserItem1 upward, so the scene needs one row per
             // entry, up to NUM_HIGHSCORES; a missing row throws.
-            GameObject.Find ("HighscoresUserItem" + (i + 1)).GetComponent<HighscoresUserItem> ().init (u);
+            GameObject.Find ("HighscoresUserItem" + (i + 1)).GetComponent<HighscoresUserItem> ().init (user);
         }
     }
 

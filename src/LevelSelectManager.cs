@@ -36,7 +36,7 @@ public class LevelSelectManager : MonoBehaviour
 
         cameraStartPos = Camera.main.transform.position;
 
-        AudioManager.instance.playTrack((int)GameManager.playerData.playerCharacter);
+        AudioManager.instance.playTrack(GameManager.playerData.playerCharacter);
     }
 
     // Use this for initialization

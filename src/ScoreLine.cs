@@ -18,11 +18,11 @@ public class ScoreLine : MonoBehaviour
     public void init(HighscoresUser user, bool isPlayer)
     {
         int pos = user.playerPosition;
-        int posID = pos;
+        int suffixNumber = pos;
         // Ranks above 20 pick their suffix from the last digit, so 21 gives "21st" and 32 gives
         // "32nd"; 11 to 13 and 20 get "th".
         if (pos > 20)
-            posID = posID % 10;
+            suffixNumber = suffixNumber % 10;
 
         if (isPlayer)
         {
@@ -31,9 +31,9 @@ public class ScoreLine : MonoBehaviour
         else
         {            
             string suffix = "th";
-            if (posID == 1) { suffix = "st"; }
-            else if (posID == 2) { suffix = "nd"; }
-            else if (posID == 3) { suffix = "rd"; }
+            if (suffixNumber == 1) { suffix = "st"; }
+            else if (suffixNumber == 2) { suffix = "nd"; }
+            else if (suffixNumber == 3) { suffix = "rd"; }
             positionText.text = pos + suffix;
         }        
     }
